@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no data or behaviour.
+/// </summary>
+public class SaveData : MonoBehaviour
+{
+
+
+}
