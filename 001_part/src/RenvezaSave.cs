@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DransikEngine;
-using DransikEngine.Events;
+using DnEvents;
 using UnityEngine;
 
 public class RenvezaSave : MonoBehaviour
