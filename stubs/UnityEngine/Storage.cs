@@ -108,6 +108,12 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
 
-        public static void DeleteAll() { File.Delete(Engine.PrefsFile); }
+        public static void DeleteAll()
+        {
+            if (File.Exists(Engine.PrefsFile))
+            {
+                File.Delete(Engine.PrefsFile);
+            }
+        }
     }
 }
