@@ -298,6 +298,16 @@ public static class ChatScene
         return Root.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy && b.interactable).ToList();
     }
 
+    /// <summary>
+    /// A touch that drags the chat to its top: the drag stops the chat's motion.
+    /// </summary>
+    public static void ScrollUp()
+    {
+        var scroll = Root.GetComponentInChildren<ScrollRect>();
+        scroll.velocity = new Vector2(0, 0);
+        scroll.normalizedPosition = new Vector2(0, 1);
+    }
+
     public static string LabelOf(Button button)
     {
         return button.GetComponentInChildren<Text>().text;

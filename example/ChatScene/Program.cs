@@ -71,7 +71,7 @@ while (!input.IsCompleted)
         line = line.Trim();
         if (line == "u")
         {
-            ChatScene.Root.GetComponentInChildren<ScrollRect>().normalizedPosition = new Vector2(0, 1);
+            ChatScene.ScrollUp();
         }
         else if (int.TryParse(line, out var number) && number >= 1 && number <= buttons.Count)
         {
