@@ -97,6 +97,24 @@ public class ChatSceneTests
     }
 
     [Fact]
+    public void TopicsSkipVisitedListedAndMissingOnesAndKeepTheNewestThree()
+    {
+        var log = Fresh();
+        PlayToTopics();
+        var a = ChatScene.Assets;
+        a.VisitedStoryblocks.Add(a.Storyblocks.GetStoryblock("fuku"));
+        a.CurrentPassageRef.Value = new Passage
+        {
+            name = "filters",
+            text = "{\"bubbles\":[{\"who\":\"Jones\",\"text\":\"x\",\"topics\":[\"fuku\",\"sorry\",\"nosuch\",\"likeu\",\"mus\"]}]}",
+        };
+        Until(() => Buttons().Contains("likeu"));
+        Assert.Equal(new[] { "wrong", "likeu", "mus" }, a.PlayerTopics.List);
+        Assert.Contains("His employer", Buttons());
+        Assert.Contains("Warning: likeu", log.ToString());
+    }
+
+    [Fact]
     public void IdleWaitRunsIntoOverridleIdleAndNull()
     {
         Fresh();
