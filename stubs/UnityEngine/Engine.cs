@@ -193,7 +193,7 @@ namespace UnityEngine
 
         internal static bool IsSerialized(FieldInfo field)
         {
-            return !field.IsStatic && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
+            return !field.IsStatic && !field.IsDefined(typeof(NonSerializedAttribute)) && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -214,7 +214,7 @@ namespace UnityEngine
 
         static bool IsSerializableClass(Type type)
         {
-            return type.IsClass && type.IsSerializable && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && type != typeof(string);
+            return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && type != typeof(string);
         }
 
         /// <summary>
