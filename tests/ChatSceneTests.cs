@@ -56,7 +56,7 @@ public class ChatSceneTests
         Assert.Equal("Intro 00", Current);
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
         Until(() => Shows("Hello. Can you hear me?"), 1);
-        var bubble = Get<AddChatBubbleFromPassage>().ChatBubbleContentWindow.transform.GetComponentsInChildren<Text>().Single();
+        var bubble = Get<AddChatBubbleFromPassage>().ChatBubbleContentWindow.GetComponentsInChildren<Text>().Single();
         Assert.Equal("Jones(Clone)", bubble.transform.parent.gameObject.name);
         // The first bubble's 23 characters hold the next one for the 3 s maximum.
         Run(2.8f);

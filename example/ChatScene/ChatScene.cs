@@ -142,8 +142,8 @@ public static class ChatScene
         var content = Make("Content", viewport);
         scroll.viewport = (RectTransform)viewport.transform;
         scroll.content = (RectTransform)content.transform;
-        scroll.viewport.rect = new Rect(400, 600);
-        scroll.content.rect = new Rect(400, 1800);
+        scroll.viewport.rect = new Rect { height = 600 };
+        scroll.content.rect = new Rect { height = 1800 };
         var topics = new[] { 1, 2, 3 }.Select(i => Label(Make("Topic" + i, chat), "(topic " + i + " waiting)").transform.parent.gameObject).ToArray();
         Array.ForEach(topics, t => t.SetActive(false));
 

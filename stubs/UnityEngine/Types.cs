@@ -40,13 +40,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float width, height;
-
-        public Rect(float width, float height)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        public float height;
     }
 
     public static class Mathf
