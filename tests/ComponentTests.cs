@@ -52,6 +52,29 @@ public class ComponentTests
     }
 
     [Fact]
+    public void AlphaDecayFadesTwoBubblesEachOnItsOwn()
+    {
+        Host.Fresh();
+        var decay = new GameObject("decay").AddComponent<AlphaDecayScript>();
+        var first = new GameObject("first");
+        var firstImage = first.AddComponent<Image>();
+        new GameObject("text").AddComponent<Text>().transform.SetParent(first.transform);
+        decay.GetBub(first);
+        Host.Run(5);
+        var second = new GameObject("second");
+        var secondImage = second.AddComponent<Image>();
+        new GameObject("text").AddComponent<Text>().transform.SetParent(second.transform);
+        decay.GetBub(second);
+        Host.Run(3);
+        Assert.InRange(firstImage.color.a, 0.15f, 0.25f);
+        Assert.InRange(secondImage.color.a, 0.65f, 0.75f);
+        Assert.True(first.activeInHierarchy);
+        Host.Run(2.5f);
+        Assert.False(first.activeInHierarchy);
+        Assert.True(second.activeInHierarchy);
+    }
+
+    [Fact]
     public void PlayerDebugInterfaceLogsPassagesAndTakesTheSelectedLink()
     {
         var log = Host.Fresh();

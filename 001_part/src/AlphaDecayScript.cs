@@ -22,11 +22,13 @@ public class AlphaDecayScript : MonoBehaviour
         float alphaDecayTime = 10f;
         float alphaDropByAmount = 0.01f;
         float alphaDecayRate = alphaDecayTime/(1f/alphaDropByAmount);
+        // Each bubble fades from its own starting alpha, so several can fade at once.
+        float alpha = this.alpha;
         while (alpha > 0)
         {
-        Image gunga = bub.GetComponentInChildren<Image>();
+        Image gunga = bubble.GetComponentInChildren<Image>();
         gunga.color -= new Color(0,0,0,alphaDropByAmount);
-        Text chatgunga = bub.GetComponentInChildren<Text>();
+        Text chatgunga = bubble.GetComponentInChildren<Text>();
         chatgunga.color -= new Color(0,0,0,alphaDropByAmount);
         alpha -= alphaDropByAmount;
         Debug.Log("Alpha is now: " + alpha);
