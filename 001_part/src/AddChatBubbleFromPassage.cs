@@ -361,9 +361,7 @@ public class AddChatBubbleFromPassage : PassageDataListener
                         }
                         shouldItBeAdded = false;
                     }
-                    // Substring test: a topic counts as listed when any listed codename contains
-                    // it.
-                    if(PlayerTopics.List.Any(sb => sb.Contains(topic)))
+                    if(PlayerTopics.List.Any(sb => sb == topic))
                     {
                         if (RenvezaDebugEnabled)
                         {
