@@ -12,7 +12,7 @@ namespace DnEvents
             {
                 _value = value;
                 // Raises on every assignment, including when the new value equals the old one.
-                OnChanged.Raise(_value);
+                OnChanged?.Raise(_value);
             }
         }
         
