@@ -36,7 +36,7 @@ public static class ChatScene
     public static GameObject Root;
 
     /// <summary>
-    /// Every storyblock of 001_part/Story, the intro first, and the assets that the scene uses.
+    /// Every storyblock of Story, the intro first, and the assets that the scene uses.
     /// </summary>
     public static ChatAssets LoadAssets()
     {
