@@ -187,12 +187,12 @@ public class AddChatBubbleFromPassage : PassageDataListener
         {
             ShowAvailableTopics();
             float waitTime = AwaitingForIdleTime;
-            float fuckOffWaitTime = AwaitingForIdleTime;
+            float fullWaitTime = AwaitingForIdleTime;
             // With topics on offer, no idle and no overridle, the wait is made endless so the
             // player has to pick a topic.
             if(PlayerTopics.List.Any() && !Idles.List.Any() && _overridle == null)
             {
-                fuckOffWaitTime = 9999999f;
+                fullWaitTime = 9999999f;
                 waitTime = 9999999f;
             }
             while (waitTime > 0)
@@ -207,7 +207,7 @@ public class AddChatBubbleFromPassage : PassageDataListener
                 {
                     waitTime += Time.deltaTime;
                     Idletimer.StopCountdown();
-                    waitTime = fuckOffWaitTime;
+                    waitTime = fullWaitTime;
                 }
                 else
                 {
@@ -484,13 +484,13 @@ public class AddChatBubbleFromPassage : PassageDataListener
            TemporaryStoryblockRef.Value = Player.CurrentStoryblockRef.Value;
            IsItSaveTimeYet = true;
         int bubblecounter = 0;
-        foreach (GameObject Bubbles in GameObject.FindGameObjectsWithTag("bubble"))
+        foreach (GameObject bubble in GameObject.FindGameObjectsWithTag("bubble"))
             {
-                float fakealpha = Bubbles.GetComponentInChildren<Image>().color.a;
-                float realAlpha = Bubbles.GetComponentInChildren<Text>().color.a;
-                if(fakealpha+realAlpha>= 0.9)
+                float imageAlpha = bubble.GetComponentInChildren<Image>().color.a;
+                float textAlpha = bubble.GetComponentInChildren<Text>().color.a;
+                if(imageAlpha+textAlpha>= 0.9)
                 {
-                Coroutine killthebabies = StartCoroutine(KillThemSlowly(Bubbles));
+                StartCoroutine(KillThemSlowly(bubble));
 
                 }
                 bubblecounter++;
@@ -567,7 +567,7 @@ public class AddChatBubbleFromPassage : PassageDataListener
     /// </summary>
     private IEnumerator KillThemSlowly(GameObject bubble)
     {
-        Storyblock killingTime = Player.CurrentStoryblockRef.Value;
+        Storyblock startStoryblock = Player.CurrentStoryblockRef.Value;
         float alphaDecayTime = AwaitingForIdleTime - 4f;
         yield return new WaitForSeconds(4f);
         float alphaDropByAmount = 0.01f;
@@ -580,30 +580,30 @@ public class AddChatBubbleFromPassage : PassageDataListener
         }
         // Stops when the storyblock changes. While the player is scrolled up, the fade runs
         // backwards.
-        while (alpha > 0 && Player.CurrentStoryblockRef.Value == killingTime)
+        while (alpha > 0 && Player.CurrentStoryblockRef.Value == startStoryblock)
         {
             if(ScrollRect.normalizedPosition.y <= ((ScrollRect.viewport.rect.height / ScrollRect.content.rect.height)))
             {
-        Image gunga = bubble.GetComponentInChildren<Image>();
-        gunga.color -= new Color(0, 0, 0, alphaDropByAmount);
-        Text chatgunga = bubble.GetComponentInChildren<Text>();
-        chatgunga.color -= new Color(0, 0, 0, alphaDropByAmount);
+        Image image = bubble.GetComponentInChildren<Image>();
+        image.color -= new Color(0, 0, 0, alphaDropByAmount);
+        Text text = bubble.GetComponentInChildren<Text>();
+        text.color -= new Color(0, 0, 0, alphaDropByAmount);
         
             alpha -= alphaDropByAmount;
             }
             else
             {
-        Image gunga = bubble.GetComponentInChildren<Image>();
-        gunga.color += new Color(0, 0, 0, alphaDropByAmount);
-        Text chatgunga = bubble.GetComponentInChildren<Text>();
-        chatgunga.color += new Color(0, 0, 0, alphaDropByAmount);
+        Image image = bubble.GetComponentInChildren<Image>();
+        image.color += new Color(0, 0, 0, alphaDropByAmount);
+        Text text = bubble.GetComponentInChildren<Text>();
+        text.color += new Color(0, 0, 0, alphaDropByAmount);
             alpha += alphaDropByAmount;
             }
             yield return new WaitForSeconds(alphaDecayRate);
         }
         // The bubble is destroyed only once the storyblock has changed; a fully faded bubble stays
         // until then.
-        if(Player.CurrentStoryblockRef.Value != killingTime)
+        if(Player.CurrentStoryblockRef.Value != startStoryblock)
             {
         Destroy(bubble);
             } 

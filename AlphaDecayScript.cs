@@ -26,10 +26,10 @@ public class AlphaDecayScript : MonoBehaviour
         float alpha = this.alpha;
         while (alpha > 0)
         {
-        Image gunga = bubble.GetComponentInChildren<Image>();
-        gunga.color -= new Color(0,0,0,alphaDropByAmount);
-        Text chatgunga = bubble.GetComponentInChildren<Text>();
-        chatgunga.color -= new Color(0,0,0,alphaDropByAmount);
+        Image image = bubble.GetComponentInChildren<Image>();
+        image.color -= new Color(0,0,0,alphaDropByAmount);
+        Text text = bubble.GetComponentInChildren<Text>();
+        text.color -= new Color(0,0,0,alphaDropByAmount);
         alpha -= alphaDropByAmount;
         Debug.Log("Alpha is now: " + alpha);
         yield return new WaitForSeconds(alphaDecayRate);

@@ -98,10 +98,10 @@ public class Menus : MonoBehaviour
 
         if (PlayerPrefs.HasKey("GameSpeed"))
         {
-            float gamespeedspeed = PlayerPrefs.GetFloat("GameSpeed");
-            Acb.GameSpeed(gamespeedspeed);
-            GameSpeedModifier = gamespeedspeed;
-            GameSpeedText.text = "Game speed: " + (gamespeedspeed*100f) + "%";
+            float savedGameSpeed = PlayerPrefs.GetFloat("GameSpeed");
+            Acb.GameSpeed(savedGameSpeed);
+            GameSpeedModifier = savedGameSpeed;
+            GameSpeedText.text = "Game speed: " + (savedGameSpeed*100f) + "%";
         }
 
         if (PlayerPrefs.HasKey("Reset"))
@@ -205,17 +205,17 @@ public class Menus : MonoBehaviour
         // storyblocks, for example, the denominator is 88.
         float excl = 11f+idlecount;
         float Aallstbs = Save.storyblocks.List.Count; //topics Conversation contains
-        float oidlereached = PlayerPrefs.GetInt("LifetimeVisitedStbsAtGameStart");
+        float startlifecount = PlayerPrefs.GetInt("LifetimeVisitedStbsAtGameStart");
 
         float VSts = oldstbcount / (Aallstbs-excl);
         VstbsSlider.fillAmount = VSts;
         VstbsText.text = oldstbcount + "/" + (Aallstbs-excl) + " topics";
         // This counts lifetime blocks minus those recorded at game start by SaveStartStats, which
         // gives the number first reached in this playthrough.
-        NewStbsText.text = (currentstbcount - oidlereached) + " of which you";
+        NewStbsText.text = (currentstbcount - startlifecount) + " of which you";
 
         Debug.Log("lifeCount = "+ currentstbcount);
-        Debug.Log("oldLifecount = "+ oidlereached);
+        Debug.Log("oldLifecount = "+ startlifecount);
     }
 
     public void ExitBlackES()
