@@ -396,7 +396,6 @@ public class RenvezaSave : MonoBehaviour
 
             if (addmemaybe.Idles.List[i].codeNames[0] != null)
             {
-                tempStb = addmemaybe.Idles.List[i];
                 addmemaybe.Idles.Remove(tempStb);
             }
             else

@@ -265,7 +265,6 @@ public class StorylineEvents : MonoBehaviour
             // name is null are kept, as are those containing "drinking".
             if (Acb.Idles.List[i].codeNames[0] != null)
             {
-                sb = Acb.Idles.List[i];
                 if (sb.codeNames[0].Contains("drinking") == false)
                 {
                     Acb.Idles.Remove(sb);
